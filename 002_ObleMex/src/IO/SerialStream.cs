@@ -8,7 +8,7 @@ namespace ObleMex.IO
     /// Opens the port in the constructor at 115200 baud, 8 data bits, no parity, one stop bit, with
     /// a 2 second read timeout.
     /// </summary>
-    internal class SerialStream : IStream2, IDisposable
+    internal class SerialStream : IStream2, IRadioTransport, IDisposable
     {
         private bool disposed;
         private System.IO.Ports.SerialPort port;

@@ -1,6 +1,16 @@
 namespace ObleMex.Rfid.RatelRadio
 {
     /// <summary>
+    /// MAC register access together with the OEM configuration area reached through host commands.
+    /// </summary>
+    internal interface IRadioMacAndOem : IRadioMacRegisterAccess, IRadioMacOemRegisterAccess
+    {
+        void ClearMacError();
+        uint MacReadOemRegister(uint address);
+        void MacWriteOemRegister(uint address, uint data);
+    }
+
+    /// <summary>
     /// Command status identifier.
     /// </summary>
     public enum CommandStatusIdentifier
