@@ -506,13 +506,13 @@ namespace FirmwareLoader.Services
 
             switch (bluetoothMode)
             {
-                case BluetoothResetMode.PairingHid:
+                case BluetoothResetMode.Hid:
                     context.Message = Resources.IssuingBluetoothResetHid;
                     break;
-                case BluetoothResetMode.PairingHii:
+                case BluetoothResetMode.Hii:
                     context.Message = Resources.IssuingBluetoothResetHii;
                     break;
-                case BluetoothResetMode.PairingSpp:
+                case BluetoothResetMode.Spp:
                     context.Message = Resources.IssuingBluetoothResetSpp;
                     break;
                 default:
@@ -539,7 +539,7 @@ namespace FirmwareLoader.Services
             {
                 // The extra hint is given only for the two pairing modes listed; every failure
                 // still throws.
-                if (bluetoothMode == BluetoothResetMode.PairingHid || bluetoothMode == BluetoothResetMode.PairingHii)
+                if (bluetoothMode == BluetoothResetMode.Hid || bluetoothMode == BluetoothResetMode.Hii)
                 {
                     context.Message = "Failed to set Bluetooth to HID mode";
                     context.Message = "*** Loading the latest Bluetooth firmware using the Bluetooth firmware loader may resolve this issue ***";
