@@ -1,4 +1,5 @@
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
@@ -36,11 +37,14 @@ namespace FirmwareLoader.Tests.FirmwareLoader
         [Fact]
         public void DeviceWatcherRaisesPortChangedForAPortThatAppears()
         {
-            string port = "/dev/ttyUSB" + (40 + Process.GetCurrentProcess().Id % 50);
+            string port = "/dev/ttyUSB" + (40 + (Process.GetCurrentProcess().Id % 50));
             string arrived = null;
+            Process socat = null;
+            File.Delete(port);
             var thread = new Thread(() =>
             {
                 using (var watcher = new DeviceWatcher(true))
+                using (var appear = new System.Windows.Forms.Timer { Interval = 1500, Enabled = true })
                 using (var stop = new System.Windows.Forms.Timer { Interval = 20000, Enabled = true })
                 {
                     watcher.PortChanged += (s, e) =>
@@ -51,18 +55,21 @@ namespace FirmwareLoader.Tests.FirmwareLoader
                             Application.ExitThread();
                         }
                     };
+
+                    // Ticks after the watcher's first look, which only records the ports there.
+                    appear.Tick += (s, e) =>
+                    {
+                        appear.Enabled = false;
+                        socat = Process.Start("socat", "pty,link=" + port + ",rawer SYSTEM:'sleep 30'");
+                    };
                     stop.Tick += (s, e) => Application.ExitThread();
                     Application.Run();
                 }
             });
             thread.Start();
-            Thread.Sleep(2500);
-
-            using (var socat = Process.Start("socat", "pty,link=" + port + ",rawer SYSTEM:'sleep 30'"))
-            {
-                thread.Join();
-                socat.Kill();
-            }
+            thread.Join();
+            socat?.Kill();
+            File.Delete(port);
 
             Assert.Equal(port, arrived);
         }
