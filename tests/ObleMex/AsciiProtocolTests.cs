@@ -118,12 +118,13 @@ namespace FirmwareLoader.Tests.ObleMex
             commander.ExecuteBluetoothReset(mode);
             Assert.Equal(command, commander.Command);
             Assert.Equal(20000, commander.Timeout);
-            Assert.Throws<ArgumentException>(() => commander.ExecuteBluetoothReset((BluetoothResetMode)9));
         }
 
         [Fact]
-        public void ClockCommandsSendAndParseTheReadersFormat()
+        public void CommandsSendAndParseTheReadersFormat()
         {
+            Assert.Throws<ArgumentException>(() => new FakeExecute("OK:").ExecuteBluetoothReset((BluetoothResetMode)9));
+
             var date = new FakeExecute("DA: 2026-12-14", "OK:");
             Assert.Equal(new DateTime(2026, 12, 14), date.ExecuteSetDate(new DateTime(2026, 12, 14, 9, 5, 3)));
             Assert.Equal(".da -s261214", date.Command);
