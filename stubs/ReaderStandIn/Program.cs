@@ -284,7 +284,7 @@ namespace ReaderStandIn
         {
             byte[] data = this.image.ToArray();
             File.WriteAllBytes(this.imageFile, data);
-            int sum = data.Sum(b => b) & 0xFFFF;
+            int sum = (int)(data.Sum(b => (long)b) & 0xFFFF);
             this.firmwareVersion = new Version(2, (data.Length / 216) & 0xFF, sum >> 8, sum & 0xFF);
             this.firmwareName = string.Format(CultureInfo.InvariantCulture, "{0} ({1} bytes, sum {2:X4})", this.firmwareVersion, data.Length, sum);
             this.inBootloader = false;
