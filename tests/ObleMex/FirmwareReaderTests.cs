@@ -8,7 +8,7 @@ namespace FirmwareLoader.Tests.ObleMex
     public class FirmwareReaderTests
     {
         [Fact]
-        public void ReadsFullBlocksWithProgressAndRejectsAShortLastBlock()
+        public void ReadsFullBlocksWithProgressAcrossForeachesAndRejectsAShortLastBlock()
         {
             string file = Path.GetTempFileName();
             try
@@ -23,6 +23,21 @@ namespace FirmwareLoader.Tests.ObleMex
                     Assert.Equal(new byte[] { 4, 5, 6, 7 }, reader.CurrentBlock());
                     Assert.Equal(100, reader.PercentRead);
                     Assert.False(reader.MoveNext());
+                }
+
+                using (var reader = new FirmwareReader(file, 4))
+                {
+                    foreach (var block in reader)
+                    {
+                        Assert.Equal(new byte[] { 0, 1, 2, 3 }, block);
+                        break;
+                    }
+
+                    // The end of a foreach leaves the file open: the next one continues, and Reset starts again.
+                    Assert.Equal(50, reader.PercentRead);
+                    Assert.Equal(new[] { new byte[] { 4, 5, 6, 7 } }, reader.ToList());
+                    reader.Reset();
+                    Assert.Equal(2, reader.Count());
                 }
 
                 using (var reader = new FirmwareReader(file, 3))

@@ -6,9 +6,9 @@ using System.IO;
 namespace ObleMex.FirmwareLoader
 {
     /// <summary>
-    /// Reads a firmware file as fixed-size blocks. The object is its own enumerator, so only one
-    /// enumeration runs at a time, and a second foreach continues from the current position unless
-    /// Reset is called.
+    /// Reads a firmware file as fixed-size blocks. Enumerating walks the reader's own position, so
+    /// only one enumeration runs at a time, and a second foreach continues from the current position
+    /// unless Reset is called. The end of a foreach leaves the file open.
     /// </summary>
     public class FirmwareReader :
         IDisposable,
@@ -90,7 +90,10 @@ namespace ObleMex.FirmwareLoader
 
         public IEnumerator<byte[]> GetEnumerator()
         {
-            return this;
+            while (this.MoveNext())
+            {
+                yield return this.CurrentBlock();
+            }
         }
 
         public void Dispose()
@@ -101,7 +104,7 @@ namespace ObleMex.FirmwareLoader
 
         IEnumerator IEnumerable.GetEnumerator()
         {
-            return this;
+            return this.GetEnumerator();
         }
 
         object IEnumerator.Current
