@@ -32,6 +32,7 @@ namespace ObleMex.FirmwareLoader
             try
             {
                 var startTime = DateTime.Now;
+                var firstLineDuration = TimeSpan.Zero;
                 stream.WriteLine(command);
 
                 // Set between an LB line and an LE line; while set, empty lines are kept as
@@ -41,9 +42,12 @@ namespace ObleMex.FirmwareLoader
                 while (true)
                 {
                     string line = stream.ReadLine();
-                    // Measured after every line read, so the recorded first-response time is
-                    // really the time to the terminating line.
-                    var firstLineDuration = DateTime.Now.Subtract(startTime);
+                    // Measured when the first line is read, so the recorded first-response time is
+                    // the time to that line.
+                    if (lines.Count == 0)
+                    {
+                        firstLineDuration = DateTime.Now.Subtract(startTime);
+                    }
 
                     // A blank line ends the response; the lines gathered so far are returned
                     // without checking for OK or ER.
