@@ -324,25 +324,26 @@ namespace FirmwareLoader.ViewModels
         }
 
         /// <summary>
-        /// Runs the task on a thread-pool thread, so property changes come from that thread.
+        /// Runs the task on a thread-pool thread, so the task's property changes come from that thread.
         /// </summary>
         private void PerformTask(Action task)
         {
+            // The busy check and set run at queue time, on the caller's thread, so a command given
+            // while another is queued or running is refused instead of running beside it.
+            if (this.IsBusy)
+            {
+                return;
+            }
+
+            this.IsBusy = true;
             ThreadPool.QueueUserWorkItem(delegate (object state)
             {
-                // The busy check runs on the worker, not at queue time, so two commands queued
-                // close together can both see IsBusy false and both run.
-                if (this.IsBusy)
-                {
-                    return;
-                }
                 try
                 {
                     // Cancel flag and progress are reset before each run so a previous cancel or
                     // 100% does not carry over.
                     this.IsCancelled = false;
                     this.PercentComplete = 0;
-                    this.IsBusy = true;
                     ((Action)state)();
                 }
                 catch (Exception exception)
