@@ -13,9 +13,9 @@ namespace ObleMex.FirmwareLoader
 
         public void ClearMacError()
         {
-            // Writing 21 to register 0xF000 starts CMD_CLRERR; the begin packet and then a
-            // successful end packet must follow.
-            this.radioConnection.WriteRegister(0xF000, 21);
+            // Writing CMD_CLRERR to the host command register starts it; the begin packet and then
+            // a successful end packet must follow.
+            this.radioConnection.WriteRegister(MacRegister.HostCommand, (uint)MacCommand.CMD_CLRERR);
             this.radioConnection.ReceiveCommandPacket().AsCommandBeginFor(MacCommand.CMD_CLRERR);
             this.radioConnection.ReceiveCommandPacket().AsCommandEndSuccess();
         }

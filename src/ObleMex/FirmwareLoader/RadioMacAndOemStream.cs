@@ -61,7 +61,7 @@ namespace ObleMex.FirmwareLoader
 
         public void ClearMacError()
         {
-            this.radioConnection.WriteRegister(0xF000, 21);
+            this.radioConnection.WriteRegister(MacRegister.HostCommand, (uint)MacCommand.CMD_CLRERR);
             this.radioConnection.ReceiveCommandPacket().AsCommandBeginFor(MacCommand.CMD_CLRERR);
 
             this.radioConnection.ReceiveCommandPacket().AsCommandEndSuccess();
@@ -72,13 +72,13 @@ namespace ObleMex.FirmwareLoader
             uint result = 0;
 
             // Register 0x0500 holds the OEM address the next command works on.
-            this.radioConnection.WriteRegister(0x0500, address);
+            this.radioConnection.WriteRegister(MacRegister.HostOemAddress, address);
 
             // read it back to determine endianess
-            this.radioConnection.ReadRegister(0x0500);
+            this.radioConnection.ReadRegister(MacRegister.HostOemAddress);
 
-            // Value 3 in the command register starts CMD_RDOEM.
-            this.radioConnection.WriteRegister(0xF000, 3);
+            // Writing CMD_RDOEM to the command register starts the read.
+            this.radioConnection.WriteRegister(MacRegister.HostCommand, (uint)MacCommand.CMD_RDOEM);
 
             this.radioConnection.ReceiveCommandPacket().AsCommandBeginFor(MacCommand.CMD_RDOEM);
             var response = this.radioConnection.ReceiveCommandPacket();
@@ -101,11 +101,11 @@ namespace ObleMex.FirmwareLoader
 
         public void MacWriteOemRegister(uint address, uint data)
         {
-            this.radioConnection.WriteRegister(0x0500, address);
-            // The address and data must both be set before the write command, value 2, is issued.
-            this.radioConnection.WriteRegister(0x0501, data);
+            this.radioConnection.WriteRegister(MacRegister.HostOemAddress, address);
+            // The address and data must both be set before the write command is issued.
+            this.radioConnection.WriteRegister(MacRegister.HostOemData, data);
 
-            this.radioConnection.WriteRegister(0xF000, 2);
+            this.radioConnection.WriteRegister(MacRegister.HostCommand, (uint)MacCommand.CMD_WROEM);
 
             this.radioConnection.ReceiveCommandPacket().AsCommandBeginFor(MacCommand.CMD_WROEM);
             this.radioConnection.ReceiveCommandPacket().AsCommandEndSuccess();

@@ -27,7 +27,7 @@ namespace ObleMex.Rfid.RatelRadio
         CMD_SETPWRMGMTCFG,
         CMD_CLRERR,
         /// <summary>
-        /// 21 and 22 are skipped, and later 26.
+        /// 22 is skipped, and later 26.
         /// </summary>
         CMD_CWON = 23,
         CMD_CWOFF,
