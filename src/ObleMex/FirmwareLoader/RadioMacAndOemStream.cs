@@ -86,8 +86,8 @@ namespace ObleMex.FirmwareLoader
             // must already be the end packet.
             if (response.PacketType == HostCommandPacketType.OemConfigurationRead)
             {
-                var config0Write = response.As<HostCommandPacketOemConfigurationRead>();
-                result = config0Write.ForAddress(address).Data;
+                var oemRead = response.As<HostCommandPacketOemConfigurationRead>();
+                result = oemRead.ForAddress(address).Data;
 
                 // After the data packet, the end packet still has to be read so the stream stays
                 // in step with the radio.
