@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using log4net;
 using log4net.Config;
-using log4net.Util;
 using System.IO;
 using static System.Environment;
 using ObleMex.DeviceChange;
@@ -15,9 +14,9 @@ namespace FirmwareLoader
         public static void Main()
         {
             // Set log4net log file location in the users data directory.
-            (GlobalContext.Properties as ContextPropertiesBase)["PerUserRollingLogFileName"] = Path.Combine(Application.LocalUserAppDataPath, "rolling-log.txt");
+            GlobalContext.Properties["PerUserRollingLogFileName"] = Path.Combine(Application.LocalUserAppDataPath, "rolling-log.txt");
             // Set log4net log download log file location to the users Documents folder
-            (GlobalContext.Properties as ContextPropertiesBase)["LogFileName"] = Path.Combine(GetFolderPath(SpecialFolder.Personal), "LastDownloadLog.txt");
+            GlobalContext.Properties["LogFileName"] = Path.Combine(GetFolderPath(SpecialFolder.Personal), "LastDownloadLog.txt");
             // Apply current set of settings to logger
             XmlConfigurator.Configure();
             // Create a logger for use in this class

@@ -12,7 +12,7 @@ namespace ObleMex
             // Control.Invoke blocks the calling thread until the UI thread has run the action, so
             // calling this from a worker while the UI thread waits on that worker deadlocks.
             if (control.InvokeRequired)
-                control.Invoke((Delegate)method);
+                control.Invoke(method);
             else
                 method();
         }
