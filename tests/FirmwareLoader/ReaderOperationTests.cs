@@ -15,14 +15,14 @@ using Xunit;
 namespace FirmwareLoader.Tests.FirmwareLoader
 {
     /// <summary>
-    /// Each job through DownloaderViewModel's commands, as MainForm calls them, against the stand-in
-    /// reader. The messages are read from the log that DownloadContextViewModel writes.
+    /// Each reader operation through DownloaderViewModel's commands, as MainForm calls them, against
+    /// the stand-in reader. The messages are read from the log that DownloadContextViewModel writes.
     /// </summary>
-    public class ReaderJobTests
+    public class ReaderOperationTests
     {
         private static readonly MemoryAppender Messages = new MemoryAppender();
 
-        static ReaderJobTests()
+        static ReaderOperationTests()
         {
             BasicConfigurator.Configure(Messages);
         }
