@@ -444,11 +444,10 @@ namespace FirmwareLoader.Services
                     target.SetCyneniaSerialNumber(targetSerial);
                 }
 
-                Version cyneniaBootVersion = target.GetCyneniaBootloaderVersion();
-                log.InfoFormat("Bootloader Version: {0}", cyneniaBootVersion);
-                // The same variable is reused for the firmware version.
-                cyneniaBootVersion = target.GetCyneniaFirmwareVersion();
-                log.InfoFormat("Firmware Version: {0}", cyneniaBootVersion);
+                Version cyneniaVersion = target.GetCyneniaBootloaderVersion();
+                log.InfoFormat("Bootloader Version: {0}", cyneniaVersion);
+                cyneniaVersion = target.GetCyneniaFirmwareVersion();
+                log.InfoFormat("Firmware Version: {0}", cyneniaVersion);
                 log.InfoFormat("CYNENIA Serial Number: {0}", targetSerial);
             }
         }
@@ -660,10 +659,10 @@ namespace FirmwareLoader.Services
 
                             targetInformation.RadioSerialNumber = serial;
 
-                            Version cyneniaBootVersion = target.GetCyneniaBootloaderVersion();
-                            targetInformation.BootloaderVersion = string.Format(CultureInfo.CurrentCulture, Resources.VParam0, cyneniaBootVersion);
-                            cyneniaBootVersion = target.GetCyneniaFirmwareVersion();
-                            targetInformation.FirmwareVersion = string.Format(CultureInfo.CurrentCulture, Resources.VParam0, cyneniaBootVersion);
+                            Version cyneniaVersion = target.GetCyneniaBootloaderVersion();
+                            targetInformation.BootloaderVersion = string.Format(CultureInfo.CurrentCulture, Resources.VParam0, cyneniaVersion);
+                            cyneniaVersion = target.GetCyneniaFirmwareVersion();
+                            targetInformation.FirmwareVersion = string.Format(CultureInfo.CurrentCulture, Resources.VParam0, cyneniaVersion);
                             targetInformation.SerialNumber = target.GetCyneniaSerialNumber();
                             targetInformation.IsInBootloader = false;
                             targetInformation.IsStale = false;
