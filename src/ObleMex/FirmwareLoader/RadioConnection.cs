@@ -42,22 +42,22 @@ namespace ObleMex.FirmwareLoader
 
         public HostCommandPacket ReceiveCommandPacket()
         {
-            byte[] cmdRespPayload = this.radioTransport.ReadOrFail(8);
+            byte[] header = this.radioTransport.ReadOrFail(8);
 
             byte[] buffer;
             // The header's 16-bit field at offset 4 counts payload words of 4 bytes, e.g. 3 means
             // 12 more bytes after the 8-byte header.
-            int length = HostToMac.ReadUInt16(cmdRespPayload, 4);
+            int length = HostToMac.ReadUInt16(header, 4);
             if (length > 0)
             {
                 // extend payload with data carried in the packet
                 buffer = new byte[(length * 4) + 8];
-                Buffer.BlockCopy(cmdRespPayload, 0, buffer, 0, cmdRespPayload.Length);
+                Buffer.BlockCopy(header, 0, buffer, 0, header.Length);
                 this.radioTransport.ReadOrFail(buffer, 8, buffer.Length - 8);
             }
             else
             {
-                buffer = cmdRespPayload;
+                buffer = header;
             }
 
             return HostCommandPacketFactory.FromPacketData(buffer);
